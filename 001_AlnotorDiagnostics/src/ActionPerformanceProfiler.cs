@@ -460,7 +460,7 @@ namespace Alnotor.Diagnostics
         {
             if (_logFileName == null)
             {
-                string appFolder = Assembly.GetExecutingAssembly().GetName().CodeBase;
+                string appFolder = new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath;
                 if (!string.IsNullOrEmpty(appFolder)) { appFolder = Path.GetDirectoryName(appFolder); }
                 _logFileName = Path.Combine(appFolder, "ActionDiagnostics.csv");
             }

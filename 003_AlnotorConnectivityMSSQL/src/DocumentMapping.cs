@@ -56,12 +56,8 @@ namespace Alnotor.Connectivity.MSSQL
     [Category("Табличная часть"), DisplayName("Факт")]
     public List<DocumentItemMapping> CurrentItems { get; } = new List<DocumentItemMapping>();
 
-    /// <summary>
-    /// The multiline string editor attribute sits on a list property here.
-    /// </summary>
     [Category("Дополнительные таблицы"), DisplayName("Таблицы")]
     [Description("SQL запросы для дополнительных таблиц")]
-    [Editor(typeof(System.ComponentModel.Design.MultilineStringEditor), typeof(System.Drawing.Design.UITypeEditor))]
 
     public List<ExtTableMapping> ExtTableMapping { get; } = new List<ExtTableMapping>(); 
        

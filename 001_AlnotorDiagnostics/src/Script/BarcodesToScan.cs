@@ -37,7 +37,7 @@ namespace Alnotor.Diagnostics.Script
         {
             if (_barcodeListFileName == null)
             {
-                string appFolder = Assembly.GetExecutingAssembly().GetName().CodeBase;
+                string appFolder = new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath;
                 if (!string.IsNullOrEmpty(appFolder)) { appFolder = Path.GetDirectoryName(appFolder); }
                 _barcodeListFileName = Path.Combine(appFolder, "BarcodeList.txt");
             }

@@ -64,7 +64,7 @@ namespace Alnotor.Diagnostics.Script
         {
             if (_scriptFileName == null)
             {
-                string appFolder = Assembly.GetExecutingAssembly().GetName().CodeBase;
+                string appFolder = new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath;
                 if (!string.IsNullOrEmpty(appFolder)) { appFolder = Path.GetDirectoryName(appFolder); }
                 _scriptFileName = Path.Combine(appFolder, "TestScript.xml");
             }
