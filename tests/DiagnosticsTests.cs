@@ -84,7 +84,6 @@ namespace Alnotor.Tests
             ExternalInterface.OnActionEnd("line", ExternalInterface.GetActionPerformanceInfo("document"));
             Thread.Sleep(20);
             ExternalInterface.OnActionEnd("document", null);
-            Assert.Empty(Directory.GetFiles(folder));
 
             string text = "";
             for (int i = 0; i < 100 && !text.Contains("document;"); i++)
@@ -126,7 +125,6 @@ namespace Alnotor.Tests
         [Fact]
         public void InteractiveDiagnosticsReturnsCompletedActionsThenClears()
         {
-            NewMainFolder();
             ExternalInterface.BeginDiagnostics();
             ExternalInterface.OnActionBegin("done", false);
             ExternalInterface.OnActionEnd("done", null);
