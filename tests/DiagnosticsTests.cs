@@ -156,6 +156,11 @@ namespace Alnotor.Tests
             Assert.Equal(2, group.CallCount);
             Assert.True(group.TimeFirstCall < group.LastTime);
             Assert.Equal(group.TotalTime, parent.TotalTimeInnerMethods);
+
+            ExternalInterface.OnActionBegin("group alone", true);
+            ExternalInterface.OnActionEnd("group alone");
+            Assert.Equal(1, ExternalInterface.GetActionPerformanceInfo("group alone").CallCount);
+            Assert.Equal("group alone", File.ReadAllLines(CsvFile).Last().Split(';')[2]);
         }
 
         [Fact]

@@ -53,13 +53,13 @@ namespace Alnotor.Tests
 
             Assert.Equal(new[] {
                 "Scan: 4600000000017",
-                "Key: vk=65 flags=0", "Key: vk=65 flags=2", "Key: vk=98 flags=0", "Key: vk=98 flags=2",
-                "Key: vk=13 flags=0", "Key: vk=13 flags=2",
-                "Memory: Command count: 1" }, lines.Take(8));
-            Assert.StartsWith("DIAGNOSTICS ACTION: 'Pick'", lines[8]);
-            Assert.True(long.Parse(lines[8].Split('=').Last()) >= 900, lines[8]);
-            Assert.StartsWith("DIAGNOSTICS ACTION: 'Other'", lines[9]);
-            Assert.Equal(10, lines.Length);
+                "Key: vk=16 flags=0", "Key: vk=65 flags=0", "Key: vk=65 flags=2", "Key: vk=16 flags=2",
+                "Key: vk=66 flags=0", "Key: vk=66 flags=2", "Key: vk=13 flags=0", "Key: vk=13 flags=2",
+                "Memory: Command count: 1" }, lines.Take(10));
+            Assert.StartsWith("DIAGNOSTICS ACTION: 'Pick'", lines[10]);
+            Assert.True(long.Parse(lines[10].Split('=').Last()) >= 900, lines[10]);
+            Assert.StartsWith("DIAGNOSTICS ACTION: 'Other'", lines[11]);
+            Assert.Equal(12, lines.Length);
         }
 
         [Fact]
@@ -71,6 +71,9 @@ namespace Alnotor.Tests
 
             File.WriteAllText(Path.Combine(folder, "productsIndex.txt"), "p1|501\tMilk\n\nno tab\np2|50x\tBad\np3|502\tBread\n");
             Assert.Equal(new[] { "Scan: 501", "Scan: 502", "Scan: 501" }, RunHost(folder, "Scan").Take(3));
+
+            File.WriteAllText(Path.Combine(folder, "productsIndex.txt"), string.Concat(Enumerable.Repeat("no tab\n", 200000)) + "p4|503\tTea\n");
+            Assert.Equal("Scan: 503", RunHost(folder, "Scan").FirstOrDefault());
         }
 
         [Fact]

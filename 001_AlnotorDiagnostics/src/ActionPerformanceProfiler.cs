@@ -131,7 +131,7 @@ namespace Alnotor.Diagnostics
         /// Returns false without recording when Begin was not called first. LastTime holds the
         /// start tick until this point and then becomes the elapsed time.
         /// </summary>
-        public bool End()
+        public virtual bool End()
         {
             if (!_started) { return false; }
 
@@ -243,6 +243,11 @@ namespace Alnotor.Diagnostics
         {
             stack.Push(Environment.TickCount);
             _beginDate = System.DateTime.Now;
+        }
+
+        public override bool End()
+        {
+            return EndWithParent(null);
         }
 
         public override bool EndWithParent(ActionPerformanceInfo parentActionPerformanceInfo)

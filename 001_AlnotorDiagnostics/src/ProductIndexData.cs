@@ -35,29 +35,31 @@ namespace Alnotor.Diagnostics
 
         /// <summary>
         /// Expects lines of the form keys TAB rest, where keys are separated by "|" and the last
-        /// key is all digits. Any other line is skipped by recursion. An index with no valid line
-        /// never returns and, given enough skipped lines, can overflow the stack.
+        /// key is all digits. Any other line is skipped. An index with no valid line never returns.
         /// </summary>
         public string GetNextBarcode()
         {
-            string[] lines = GetNextNonEmptyLine().Split('\t');
-            if (lines.Length != 2)
+            while (true)
             {
-                return GetNextBarcode();
-            }
+                string[] lines = GetNextNonEmptyLine().Split('\t');
+                if (lines.Length != 2)
+                {
+                    continue;
+                }
 
-            string[] keys = lines[0].Split('|');
-            if (keys.Length <= 1)
-            {
-                return GetNextBarcode();
-            }
+                string[] keys = lines[0].Split('|');
+                if (keys.Length <= 1)
+                {
+                    continue;
+                }
 
-            string barcode = keys[keys.Length - 1];
-            if (!IsValidBarcode(barcode))
-            {
-                return GetNextBarcode();
+                string barcode = keys[keys.Length - 1];
+                if (!IsValidBarcode(barcode))
+                {
+                    continue;
+                }
+                return barcode;
             }
-            return barcode;
         }
 
         public bool Exists

@@ -40,26 +40,26 @@ namespace Alnotor.Diagnostics
  
         /// <summary>
         /// A tick that sees pending calls only clears them and waits for the next tick. A tick with
-        /// none disposes the timer and runs the action inside the lock, so IsIdle turns true before
-        /// the action runs.
+        /// none disposes the timer inside the lock and then runs the action, so IsIdle turns true
+        /// before the action runs.
         /// </summary>
         private void Timer_Tick(object state)
         {
-            if (callsCount > 0)
-            {
-                callsCount = 0;
-                return;
-            }
- 
             lock (lockObject)
             {
+                if (callsCount > 0)
+                {
+                    callsCount = 0;
+                    return;
+                }
+
                 if (timer != null)
                 {
                     timer.Dispose();
                     timer = null;
                 }
-                action();
             }
+            action();
         }
 
         /// <summary>
@@ -68,13 +68,16 @@ namespace Alnotor.Diagnostics
         /// </summary>
         internal void Add()
         {
-            if (timer == null)
+            lock (lockObject)
             {
-                CreateTimer();
-                return;
-            }
+                if (timer == null)
+                {
+                    CreateTimer();
+                    return;
+                }
 
-            callsCount++;
+                callsCount++;
+            }
         }
 
         internal bool IsIdle { get { return timer == null; } }

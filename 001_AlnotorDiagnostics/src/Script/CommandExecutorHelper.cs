@@ -90,16 +90,24 @@ namespace Alnotor.Diagnostics.Script
         }
 
         /// <summary>
-        /// Sends key down then key up, using the character's low byte as the virtual key code.
+        /// Sends key down then key up for the character's virtual key code, inside shift down and
+        /// up when the character needs shift.
         /// </summary>
         private void SendChar(char c)
         {
-            keybd_event((byte)c, 0, 0, 0);
-            keybd_event((byte)c, 0, 2, 0);
+            short key = VkKeyScan(c);
+            bool shift = (key & 0x100) != 0;
+            if (shift) { keybd_event(VK_SHIFT, 0, 0, 0); }
+            keybd_event((byte)key, 0, 0, 0);
+            keybd_event((byte)key, 0, 2, 0);
+            if (shift) { keybd_event(VK_SHIFT, 0, KEYEVENTF_KEYUP, 0); }
         }
 
         [DllImport("coredll.dll")]
         public static extern void keybd_event(byte bVk, byte bScan, int dwFlags, int dwExtraInfo);
+        [DllImport("coredll.dll", EntryPoint = "VkKeyScanW", CharSet = CharSet.Unicode)]
+        public static extern short VkKeyScan(char ch);
+        public const byte VK_SHIFT = 0x10;
         public const int KEYEVENTF_EXTENDEDKEY = 0x0001;
         public const int KEYEVENTF_KEYUP = 0x0002;
         public const int KEYEVENTF_UNICODE = 0x0004;

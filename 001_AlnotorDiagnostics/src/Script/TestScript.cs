@@ -82,7 +82,7 @@ namespace Alnotor.Diagnostics.Script
  
             try
             {
-                using (FileStream fs = new FileStream(GetScriptFileName(), FileMode.Open))
+                using (FileStream fs = new FileStream(GetScriptFileName(), FileMode.Open, FileAccess.Read))
                 using (XmlReader reader = XmlReader.Create(fs))
                 {
                     return ser.Deserialize(reader) as TestScript;
