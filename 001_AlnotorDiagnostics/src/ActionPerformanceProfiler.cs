@@ -64,7 +64,7 @@ namespace Alnotor.Diagnostics
         /// </summary>
         public long AvgTime
         {
-            get { return CallCount == 0 ? 0 : (long)((double)TotalTime / (double)CallCount); }
+            get { return CallCount == 0 ? 0 : TotalTime / CallCount; }
         }
 
         public long TotalTimeInnerMethods

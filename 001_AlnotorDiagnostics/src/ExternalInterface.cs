@@ -25,7 +25,7 @@ namespace Alnotor.Diagnostics
             {
                 Script.TestScript.Instance.OnActionBegin(id, name);
             }
-            catch (System.Exception exc)
+            catch (System.Exception)
             { }
         }
         /// <summary>
@@ -37,7 +37,7 @@ namespace Alnotor.Diagnostics
             {
                 ActionPerformanceProfiler.Begin(id, name, className);
             }
-            catch (System.Exception exc)
+            catch (System.Exception)
             { }
         }
 
@@ -47,7 +47,7 @@ namespace Alnotor.Diagnostics
             {
                 ActionPerformanceProfiler.Begin(id, isGroupAction);
             }
-            catch (System.Exception exc)
+            catch (System.Exception)
             { }
         }
 
@@ -57,7 +57,7 @@ namespace Alnotor.Diagnostics
             {
                 ActionPerformanceProfiler.End(id);
             }
-            catch (System.Exception exc)
+            catch (System.Exception)
             { }
         }
 
@@ -67,7 +67,7 @@ namespace Alnotor.Diagnostics
             {
                 ActionPerformanceProfiler.End(id, parentActionPerformanceInfo);
             }
-            catch (System.Exception exc)
+            catch (System.Exception)
             { }
         }
 

@@ -41,13 +41,13 @@ namespace Alnotor.Diagnostics
         {
             while (true)
             {
-                string[] lines = GetNextNonEmptyLine().Split('\t');
-                if (lines.Length != 2)
+                string[] fields = GetNextNonEmptyLine().Split('\t');
+                if (fields.Length != 2)
                 {
                     continue;
                 }
 
-                string[] keys = lines[0].Split('|');
+                string[] keys = fields[0].Split('|');
                 if (keys.Length <= 1)
                 {
                     continue;

@@ -99,7 +99,7 @@ namespace Alnotor.Diagnostics.Script
             bool shift = (key & 0x100) != 0;
             if (shift) { keybd_event(VK_SHIFT, 0, 0, 0); }
             keybd_event((byte)key, 0, 0, 0);
-            keybd_event((byte)key, 0, 2, 0);
+            keybd_event((byte)key, 0, KEYEVENTF_KEYUP, 0);
             if (shift) { keybd_event(VK_SHIFT, 0, KEYEVENTF_KEYUP, 0); }
         }
 

@@ -88,7 +88,7 @@ namespace Alnotor.Diagnostics.Script
                     return ser.Deserialize(reader) as TestScript;
                 }
             }
-            catch (Exception exc)
+            catch (Exception)
             {
                 return new TestScript();
             }
